@@ -10,7 +10,8 @@ using System.Threading;
 
 namespace PayrollService
 {
-	[ServiceBehavior(InstanceContextMode = InstanceContextMode.PerSession, ConcurrencyMode = ConcurrencyMode.Multiple)]
+	// Mono passes a FaultException's text to the client only with IncludeExceptionDetailInFaults.
+	[ServiceBehavior(InstanceContextMode = InstanceContextMode.PerSession, IncludeExceptionDetailInFaults = true)]
 	public class PayrollService : IPayrollWcfService
 	{
 		static readonly Dictionary<string, object> paquetes = new Dictionary<string, object>();
