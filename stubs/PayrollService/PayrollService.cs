@@ -29,7 +29,7 @@ namespace PayrollService
 		static void Main(string[] args)
 		{
 			int puerto = args.Length > 0 ? int.Parse(args[0]) : 8523;
-			ServiceHost host = Abrir(puerto);
+			Abrir(puerto);
 			Console.WriteLine("PayrollService escuchando en net.tcp://localhost:" + puerto + "/KSlPacofWCF");
 			Thread.Sleep(Timeout.Infinite);
 		}
@@ -165,15 +165,17 @@ namespace PayrollService
 
 		public int EjecutarSQL(object[] pDataIN, out object[] pDataOUT, out string pStError)
 		{
-			Llamada("EjecutarSQL", Primero(pDataIN));
-			pDataOUT = new object[] { Primero(pDataIN) };
-			pStError = Primero(pDataIN) == "" ? "Sentencia SQL vacia" : "";
-			return Primero(pDataIN) == "" ? 1 : 0;
+			string sentencia = Primero(pDataIN);
+			Llamada("EjecutarSQL", sentencia);
+			pDataOUT = new object[] { sentencia };
+			pStError = sentencia == "" ? "Sentencia SQL vacia" : "";
+			return sentencia == "" ? 1 : 0;
 		}
 
 		public int ValorConcepto(object[] pDataIn, out object[] pDataOut, out string lStError)
 		{
-			Llamada("ValorConcepto", Primero(pDataIn));
+			string concepto = Primero(pDataIn);
+			Llamada("ValorConcepto", concepto);
 			decimal suma = 0;
 			foreach (object item in pDataIn.Skip(1))
 			{
@@ -181,9 +183,9 @@ namespace PayrollService
 				if (tipo >= TypeCode.SByte && tipo <= TypeCode.Decimal)
 					suma += Convert.ToDecimal(item);
 			}
-			pDataOut = new object[] { Primero(pDataIn), suma };
-			lStError = Primero(pDataIn) == "" ? "Concepto vacio" : "";
-			return Primero(pDataIn) == "" ? 1 : 0;
+			pDataOut = new object[] { concepto, suma };
+			lStError = concepto == "" ? "Concepto vacio" : "";
+			return concepto == "" ? 1 : 0;
 		}
 	}
 }
