@@ -54,7 +54,7 @@ namespace Ejemplo
 			Console.WriteLine("BuscarFechaServidor: " + pacof.BuscarFechaServidor());
 			pacof.ActualizarSalidas("NOM001");
 			Console.WriteLine("ActualizarSalidas: hecho");
-			pacof.BuscarPathProgramaArreglo(new object[] { "Nomina", "Liquidacion" }, "/kactus/bin", "A", usuario, out salida);
+			pacof.BuscarPathProgramaArreglo(new object[] { "Nomina", "Liquidacion" }, "/opt/nomina/bin", "A", usuario, out salida);
 			Console.WriteLine("BuscarPathProgramaArreglo: " + Texto(salida));
 			Console.WriteLine("GenerarRMT: " + pacof.GenerarRMT(new object[] { "RMT", "2026", "12" }));
 			pacof.AsignaEmpresa(new object[] { "EMP01", "Principal" });

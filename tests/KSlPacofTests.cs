@@ -146,8 +146,8 @@ namespace KSlPacofBD.Tests
 		[Fact]
 		public void BuscaPathProgramas()
 		{
-			pacof.BuscarPathProgramaArreglo(new object[] { "Nomina", "Liquidacion" }, "/kactus/bin", "A", "ana", out salida);
-			Assert.Equal(new object[] { "/kactus/bin/Nomina", "/kactus/bin/Liquidacion" }, (object[])salida);
+			pacof.BuscarPathProgramaArreglo(new object[] { "Nomina", "Liquidacion" }, "/opt/nomina/bin", "A", "ana", out salida);
+			Assert.Equal(new object[] { "/opt/nomina/bin/Nomina", "/opt/nomina/bin/Liquidacion" }, (object[])salida);
 		}
 
 		[Fact]
