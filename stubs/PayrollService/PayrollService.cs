@@ -156,10 +156,11 @@ namespace PayrollService
 
 		public void AsignaEmpresa(object[] pDataIN)
 		{
-			Llamada("AsignaEmpresa", Primero(pDataIN));
-			if (Primero(pDataIN) == "")
+			string nueva = Primero(pDataIN);
+			Llamada("AsignaEmpresa", nueva);
+			if (nueva == "")
 				throw new FaultException("Empresa vacia");
-			empresa = Primero(pDataIN);
+			empresa = nueva;
 			Console.WriteLine("Empresa de " + usuario + ": " + empresa);
 		}
 
