@@ -37,13 +37,13 @@ namespace KSlPacofBD
 
 		public object AS_ApplyUpdates(string ProviderName, object Delta, int MaxErrors, out int ErrorCount, ref object OwnerData)
 		{
-			object pipoRes;
+			object res;
 			try
 			{
-				pipoRes = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
+				res = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
 				// A null result becomes DBNull.Value so the COM caller always receives a variant
 				// value instead of an empty reference.
-				return pipoRes == null ? DBNull.Value : pipoRes;
+				return res == null ? DBNull.Value : res;
 			}
 			catch (FaultException ex)
 			{
@@ -57,14 +57,14 @@ namespace KSlPacofBD
 				InicializaServer();
 				// The retry runs only once and is outside the try, so a second failure reaches the
 				// COM caller as a raw exception rather than a COMException.
-				pipoRes = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
-				return pipoRes == null ? DBNull.Value : pipoRes;
+				res = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
+				return res == null ? DBNull.Value : res;
 			}
 			catch (TimeoutException)
 			{
 				InicializaServer();
-				pipoRes = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
-				return pipoRes == null ? DBNull.Value : pipoRes;
+				res = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
+				return res == null ? DBNull.Value : res;
 			}
 			catch (Exception ex)
 			{
@@ -481,14 +481,14 @@ namespace KSlPacofBD
 
 		public int EjecutarSQL(object pDataIN, out object pDataOUT, out string pStError)
 		{
-			object[] pipoDataIN, pipoDataOUT;
+			object[] lDataIN, lDataOUT;
 			int respuesta;
 
 			try
 			{
-				pipoDataIN = (object[])pDataIN;
-				respuesta = com.EjecutarSQL(pipoDataIN, out pipoDataOUT, out pStError);
-				pDataOUT = pipoDataOUT;
+				lDataIN = (object[])pDataIN;
+				respuesta = com.EjecutarSQL(lDataIN, out lDataOUT, out pStError);
+				pDataOUT = lDataOUT;
 				return respuesta;
 			}
 			catch (FaultException ex)
@@ -498,17 +498,17 @@ namespace KSlPacofBD
 			catch (CommunicationException)
 			{
 				InicializaServer();
-				pipoDataIN = (object[])pDataIN;
-				respuesta = com.EjecutarSQL(pipoDataIN, out pipoDataOUT, out pStError);
-				pDataOUT = pipoDataOUT;
+				lDataIN = (object[])pDataIN;
+				respuesta = com.EjecutarSQL(lDataIN, out lDataOUT, out pStError);
+				pDataOUT = lDataOUT;
 				return respuesta;
 			}
 			catch (TimeoutException)
 			{
 				InicializaServer();
-				pipoDataIN = (object[])pDataIN;
-				respuesta = com.EjecutarSQL(pipoDataIN, out pipoDataOUT, out pStError);
-				pDataOUT = pipoDataOUT;
+				lDataIN = (object[])pDataIN;
+				respuesta = com.EjecutarSQL(lDataIN, out lDataOUT, out pStError);
+				pDataOUT = lDataOUT;
 				return respuesta;
 			}
 			catch (Exception ex)
