@@ -33,7 +33,7 @@ namespace KSlPacofBD
 		/// reconnecting.
 		/// </summary>
 		object g_data_in, g_data_out;
-		string g_Txterror, g_valueA, g_valueB;
+		string g_Txterror, g_direccion, g_servicio;
 
 		public object AS_ApplyUpdates(string ProviderName, object Delta, int MaxErrors, out int ErrorCount, ref object OwnerData)
 		{
@@ -51,7 +51,7 @@ namespace KSlPacofBD
 			}
 			catch (CommunicationException)
 			{
-				// Reconnecting first reopens the channel from the stored valueA/valueB and replays
+				// Reconnecting first reopens the channel from the stored direccion/servicio and replays
 				// the last login; if that login returns 1 a COMException with its error text is
 				// thrown and the retry below never runs.
 				InicializaServer();
@@ -72,11 +72,11 @@ namespace KSlPacofBD
 			}
 		}
 
-		public void Set_Appserver(string valueA, string valueB)
+		public void Set_Appserver(string direccion, string servicio)
 		{
-			g_valueA = valueA;
-			g_valueB = valueB;
-			com = new ServiceWrapper<IPayrollWcfService>(valueA, valueB).Channel;
+			g_direccion = direccion;
+			g_servicio = servicio;
+			com = new ServiceWrapper<IPayrollWcfService>(direccion, servicio).Channel;
 		}
 
 		public object AS_GetRecords(string ProviderName, int Count, out int RecsOut, int Options, string CommandText, ref object Params, ref object OwnerData)
@@ -274,7 +274,7 @@ namespace KSlPacofBD
 		/// </summary>
 		private void InicializaServer()
 		{
-			Set_Appserver(g_valueA, g_valueB);
+			Set_Appserver(g_direccion, g_servicio);
 			if (ProgramLogin(g_data_in, out g_data_out, out g_Txterror) == 1)
 				throw new System.Runtime.InteropServices.COMException(g_Txterror);
 		}

@@ -3,7 +3,7 @@ using System.ServiceModel;
 namespace KactusDiscovery
 {
 	/// <summary>
-	/// Creates the client channel to the service named valueB at the base address valueA
+	/// Creates the client channel to the service named servicio at the base address direccion
 	/// (for example net.tcp://localhost:8523/ and KSlPacofWCF). The contract requires a session,
 	/// so the binding is net.tcp, with security mode None.
 	/// </summary>
@@ -11,10 +11,10 @@ namespace KactusDiscovery
 	{
 		public T Channel { get; private set; }
 
-		public ServiceWrapper(string valueA, string valueB)
+		public ServiceWrapper(string direccion, string servicio)
 		{
-			EndpointAddress direccion = new EndpointAddress(valueA.TrimEnd('/') + "/" + valueB);
-			ChannelFactory<T> factory = new ChannelFactory<T>(new NetTcpBinding(SecurityMode.None), direccion);
+			EndpointAddress extremo = new EndpointAddress(direccion.TrimEnd('/') + "/" + servicio);
+			ChannelFactory<T> factory = new ChannelFactory<T>(new NetTcpBinding(SecurityMode.None), extremo);
 			Channel = factory.CreateChannel();
 		}
 	}
