@@ -89,8 +89,8 @@ namespace KSlPacofBD
 				Params = "";
 			object[] paramObject;
 			// Any value that is not already an array, including a single scalar, is wrapped in a
-			// one-element array; the DBNull test here is always true after the step above.
-			if (Params is object[] && !(Params is DBNull))
+			// one-element array.
+			if (Params is object[])
 				paramObject = (object[])Params;
 			else
 			{
@@ -276,7 +276,7 @@ namespace KSlPacofBD
 		{
 			Set_Appserver(g_direccion, g_servicio);
 			if (ProgramLogin(g_data_in, out g_data_out, out g_Txterror) == 1)
-				throw new System.Runtime.InteropServices.COMException(g_Txterror);
+				throw new COMException(g_Txterror);
 		}
 
 		/// <summary>
@@ -432,9 +432,7 @@ namespace KSlPacofBD
 		{
 			try
 			{
-				object[] lDataIN = (object[])pDataIN;
-				int lResult = com.GenerarRMT(lDataIN);
-				return lResult;
+				return com.GenerarRMT((object[])pDataIN);
 			}
 			catch (FaultException ex)
 			{
@@ -458,8 +456,7 @@ namespace KSlPacofBD
 		{
 			try
 			{
-				object[] lDataIN = (object[])pDataIN;
-				com.AsignaEmpresa(lDataIN);
+				com.AsignaEmpresa((object[])pDataIN);
 			}
 			catch (FaultException ex)
 			{
